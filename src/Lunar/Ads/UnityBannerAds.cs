@@ -1,0 +1,74 @@
+using Lunar.Utilities;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+
+namespace Lunar.Ads
+{
+    /// <summary>
+    /// Banner driven by Unity Ads Show with a result callback; the state returns to Idle when the
+    /// callback fires.
+    /// </summary>
+    public class UnityBannerAds : BaseBannerAds
+    {
+        [SerializeField] private string androidGameId;
+        [SerializeField] private string iOSGameId;
+        [SerializeField] private string AdPlacementID = "banner";
+        [SerializeField] private bool testMode = true;
+
+        /// <summary>
+        /// Always the Android game id.
+        /// </summary>
+        private string gameId { get => androidGameId; }
+
+        void Start()
+        {
+            if (Advertisement.isSupported)
+            {
+                Advertisement.Initialize(gameId, testMode);
+            }
+        }
+        
+        public override bool CanShowAds()
+        {
+            // Ready means the "banner" placement has content loaded in Unity Ads.
+            return Advertisement.IsReady(AdPlacementID);
+        }
+
+        public override void HideBanner()
+        {
+            base.HideBanner();
+        }
+
+        public override void ShowBanner()
+        {
+            // Shows regardless of CanShowAds; callers should check it first.
+            ShowOptions so = new ShowOptions();
+            so.resultCallback = HandleShowResult;
+            Advertisement.Show(AdPlacementID, so);
+            adState = AdState.Showing;
+        }
+
+
+        void HandleShowResult(ShowResult result)
+        {
+            if (result == ShowResult.Finished)
+            {
+                Debug.Log("Video completed - Offer a reward to the player");
+
+            }
+            else if (result == ShowResult.Skipped)
+            {
+                Debug.LogWarning("Video was skipped - Do NOT reward the player");
+
+            }
+            else if (result == ShowResult.Failed)
+            {
+                Debug.LogError("Video failed to show");
+            }
+
+            // Any result, including Failed, puts the banner back to Idle.
+            adState = AdState.Idle;
+        }
+    }
+}
