@@ -47,8 +47,8 @@ public class GameLoadManager : MonoBehaviour
         }
     }
 
-    public void ChangeScene(string sceneName, bool gcCollect = false, float durationFadeIn = 0.25f, float durationFadeOut = 0.25f, string data = null)
+    public void ChangeScene(string sceneName, bool gcCollect = false, float durationFadeIn = 0.25f, float durationFadeOut = 0.25f, string jsonData = null)
 	{
-		sceneLoadManager.ChangeScene(sceneName, gcCollect, durationFadeIn, durationFadeOut, data);
+		sceneLoadManager.ChangeScene(sceneName, gcCollect, durationFadeIn, durationFadeOut, jsonData);
 	}
 }

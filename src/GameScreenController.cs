@@ -46,6 +46,8 @@ public class GameScreenController : BaseSceneController
 
     private AdsController adsController { get { return AdsController.Instance; } }
 
+    public static string GetSceneName { get { return SceneConst.S1_GAME; } }
+
     /// <summary>
     /// Tutorial flag lives in PlayerPrefs: 0 or absent means first run. Setting true does nothing,
     /// so once cleared the flag cannot be restored from here.

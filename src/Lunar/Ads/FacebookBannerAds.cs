@@ -1,4 +1,3 @@
-using Lunar.Utilities;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Lunar.Utilities;
 using System;
 using UnityEngine;
 using UnityEngine.Advertisements;

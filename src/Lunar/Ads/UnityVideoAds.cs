@@ -1,4 +1,3 @@
-using Lunar.Utilities;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
