@@ -190,16 +190,27 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        // As DOTween's safe mode: a shortcut on a missing target is killed with a warning.
+        private static Tweener Checked(Tweener pTween, UnityEngine.Object pTarget)
+        {
+            if (pTarget == null)
+            {
+                pTween.mActive = false;
+                EngineHost.Print("DOTween safe mode: the tween's target is missing");
+            }
+            return pTween;
+        }
+
         private static Tweener Vector(Transform pTarget, Func<Vector3> pGetter, Action<Vector3> pSetter, Vector3 pEnd, float pDuration, Func<Vector3, Vector3, float, Vector3> pLerp = null)
         {
-            return DOTween.Add(new TweenerCore<Vector3, Vector3, VectorOptions>(pGetter, pSetter, pEnd, pDuration, pLerp ?? ((a, b, t) => a + (b - a) * t), pTarget));
+            return Checked(DOTween.Add(new TweenerCore<Vector3, Vector3, VectorOptions>(pGetter, pSetter, pEnd, pDuration, pLerp ?? ((a, b, t) => a + (b - a) * t), pTarget)), pTarget);
         }
 
         private static Tweener Float(UnityEngine.Object pTarget, Func<float> pGetter, Action<float> pSetter, float pEnd, float pDuration)
         {
             var tween = DOTween.To(pGetter, pSetter, pEnd, pDuration);
             tween.mTarget = pTarget;
-            return tween;
+            return Checked(tween, pTarget);
         }
 
         public static Tweener DOScale(this Transform pTarget, float pEnd, float pDuration)

@@ -112,7 +112,7 @@ namespace Lunar.Ads
                 socialContext.text = nativeAd.SocialContext;
                 body.text = nativeAd.Body;
                 sponsored.text = nativeAd.SponsoredTranslation;
-                callToActionButton.GetComponentInChildren<Text>().text = nativeAd.CallToAction;
+                callToActionButton.GetComponentInChildren<Text>(true).text = nativeAd.CallToAction;
             });
 
             nativeAd.NativeAdDidDownloadMedia = (() =>
