@@ -133,9 +133,8 @@ public class AnalyticsUtils
         }
         else
         {
-            // A last day equal to the first day counts as new, and nothing is saved in this
-            // branch.
-            if (lastDay == GetFirstDayPlay_YYYYMMDD())
+            // Only the first day itself counts as new; its day was saved by the first open.
+            if (Today_YYYYMMDD() == GetFirstDayPlay_YYYYMMDD())
             {
                 // first day play
                 userType = UserType.User_New;

@@ -280,8 +280,8 @@ public class ComplexLineShape : OneLineShape
     }
 
     /// <summary>
-    /// Normal edges, then arrow edges, are returned only while they still have an undrawn path.
-    /// Repeat edges are returned whenever the index exists. Returns null if nothing matches.
+    /// Normal edges, then arrow edges, then repeat edges, are returned only while they still have an
+    /// undrawn path. Returns null if nothing matches.
     /// </summary>
     public Segment FindDrawableEdge(int start, int end)
     {
@@ -297,7 +297,7 @@ public class ComplexLineShape : OneLineShape
 
         //repeat edge
         int repeatEdgeIndex = data.IsRepeatEdge(start, end);
-        if (repeatEdgeIndex >= 0 && listRepeatEdges[repeatEdgeIndex] != null)
+        if (repeatEdgeIndex >= 0 && listRepeatEdges[repeatEdgeIndex].existPath)
             return listRepeatEdges[repeatEdgeIndex];
 
         return null;

@@ -385,18 +385,17 @@ public class DrawProcessor : MonoBehaviour
     
     private void DoHint(bool loop = false)
     {
-        drawState = DrawState.Hinting;
-
         // When no path continues from the current chain, dots are undone one by one until a hint
         // is found or the chain is empty.
         bool result = hinter.TryHintFromChain(dotChain, loop);
         while (!result && dotChain.Count>0)
         {
-            // DoUndo only acts in WaitOnDot; in the Hinting state set above it logs and removes
-            // nothing, so this loop relies on the state the caller left.
+            // DoUndo only acts in WaitOnDot, so each step waits on the chain's last dot.
+            drawState = DrawState.WaitOnDot;
             DoUndo(false);
             result = hinter.TryHintFromChain(dotChain, loop);
         }
+        drawState = DrawState.Hinting;
         
         if(!result)
             Debug.LogError("Error: cannot move");

@@ -44,6 +44,10 @@ public class HintCalculator : MonoBehaviour
     public class NodeData
     {
         public List<LinkNode> linkNodes = new List<LinkNode>();
+        /// <summary>
+        /// Lines met at this dot, a double line twice and an arrow at both its ends.
+        /// </summary>
+        public int degree;
 
         public int nEdge
         {
@@ -54,6 +58,7 @@ public class HintCalculator : MonoBehaviour
         {
             LinkNode nextNode = new LinkNode(nextNodeIndex, weight, fill);
             linkNodes.Add(nextNode);
+            degree += weight;
         }
         
         public bool TryGoToNode(int nodeId)
@@ -161,7 +166,7 @@ public class HintCalculator : MonoBehaviour
             // With odd-degree dots present, a full path must start at one of them, so a chain
             // starting on an even-degree dot is rejected at once.
             int lastNodeOnChain = chain[0];
-            if (existOddVert && nodeDatas[lastNodeOnChain].nEdge % 2 == 0)
+            if (existOddVert && nodeDatas[lastNodeOnChain].degree % 2 == 0)
             {
                 finalChain = new List<int>();
                 return false;
@@ -270,13 +275,13 @@ public class HintCalculator : MonoBehaviour
         {
             // Arrow edges are added only from x to y, so they can be walked one way only.
             nodeDatas[edge.x].AddNextNode(edge.y, 1);
+            nodeDatas[edge.y].degree++;
         }
 
         foreach (NodeData nodeData in nodeDatas)
         {
-            // Degree is the number of links stored on a dot, so a repeat edge counts once here
-            // although it is walked twice.
-            if (nodeData.nEdge % 2 == 1)
+            // A repeat edge counts twice since it is walked twice.
+            if (nodeData.degree % 2 == 1)
             {
                 existOddVert = true;
                 break;

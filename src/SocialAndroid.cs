@@ -30,6 +30,13 @@ public class SocialAndroid : SocialBasePlatform
             Debug.LogWarning("Ignoring repeated call to Authenticate().");
             return;
         }
+
+        mAuthenticating = true;
+        Social.localUser.Authenticate(success =>
+        {
+            mAuthenticating = false;
+            FirstAuthFinish(success);
+        });
     }
 
     #region Leaderboard
