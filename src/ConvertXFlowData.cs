@@ -20,7 +20,7 @@ public class ConvertXFlowData : MonoBehaviour
     [ContextMenu("Convert Asset")]
     public void ConvertAsset()
     {
-        this.DoConvertAsset(asset);
+        shapeData = this.DoConvertAsset(asset);
     }
 
     /// <summary>

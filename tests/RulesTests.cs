@@ -236,6 +236,11 @@ public class RulesTests
         Assert.Equal("9F66B9", shape.edgeColor);
         var logged = JsonUtility.FromJson<PackData>(EngineHost.Printed.Last());
         Assert.Equal(302, logged.shapeDatas[1].shapeId);
+
+        // One editor file to one ShapeData, kept for the inspector.
+        Set(conv, "asset", new TextAsset(json));
+        Menu(conv, "Convert Asset");
+        Assert.Equal(shape.repeatEdges, Get<ShapeData>(conv, "shapeData").repeatEdges);
         Assert.Equal(0, EngineHost.ExceptionCount);
     }
 
