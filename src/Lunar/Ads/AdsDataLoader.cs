@@ -12,7 +12,7 @@ namespace Lunar.Ads
 
         [SerializeField] private TextAsset adsDataAsset;
 
-        private AdsSettings mSettings = new AdsSettings();
+        private AdsSettings mSettings;
         private int mInterUnityCount;
         private int mRewardedUnityCount;
         private int mBannerFacebookClickCount;
@@ -20,11 +20,11 @@ namespace Lunar.Ads
         [Serializable]
         public class AdsSettings
         {
-            public int maxInterUnity = 3;
-            public int maxRewardedUnity = 3;
-            public int maxClickBannerFacebook = 3;
-            public float Banner_FbRefreshPeriod = 45f;
-            public float random_bonus_rate = 0.5f;
+            public int maxInterUnity;
+            public int maxRewardedUnity;
+            public int maxClickBannerFacebook;
+            public float Banner_FbRefreshPeriod;
+            public float random_bonus_rate;
         }
 
         void Awake()
@@ -41,28 +41,9 @@ namespace Lunar.Ads
             }
         }
 
-        /// <summary>
-        /// Keeps the current settings when the file is missing or unreadable.
-        /// </summary>
         public void ReloadMasterData()
         {
-            if (adsDataAsset == null)
-            {
-                Debug.LogError("AdsDataLoader: no ads data");
-                return;
-            }
-            try
-            {
-                var settings = JsonUtility.FromJson<AdsSettings>(adsDataAsset.text);
-                if (settings != null)
-                {
-                    mSettings = settings;
-                }
-            }
-            catch (Exception ex)
-            {
-                Debug.LogError("AdsDataLoader: bad ads data: " + ex.Message);
-            }
+            mSettings = JsonUtility.FromJson<AdsSettings>(adsDataAsset.text);
         }
 
         public float Banner_FbRefreshPeriod => mSettings.Banner_FbRefreshPeriod;

@@ -28,8 +28,6 @@ namespace Lunar.DeviceInput
 
         void Update()
         {
-            // Listeners of objects destroyed by a scene change are dropped.
-            mSwallowListeners.RemoveAll(l => l.Target is UnityEngine.Object && (UnityEngine.Object)l.Target == null);
             if (Input.GetKeyDown(KeyCode.Escape) && mSwallowListeners.Count > 0)
             {
                 mSwallowListeners[mSwallowListeners.Count - 1]();

@@ -5,23 +5,15 @@ using UnityEngine.SceneManagement;
 namespace Lunar.Scene
 {
     /// <summary>
-    /// Changes scene behind the fade and hands the data to the new scene's controller. A change
-    /// asked for while another runs is ignored.
+    /// Changes scene behind the fade and hands the data to the new scene's controller.
     /// </summary>
     public class BaseSceneLoadManager : MonoBehaviour
     {
         [SerializeField]
         private BaseFadeLoad fadeLoad;
 
-        private bool mIsLoading;
-
         public void ChangeScene(string sceneName, bool gcCollect, float durationFadeIn, float durationFadeOut, string data)
         {
-            if (mIsLoading)
-            {
-                return;
-            }
-            mIsLoading = true;
             StartCoroutine(DoChangeScene(sceneName, gcCollect, durationFadeIn, durationFadeOut, data));
         }
 
@@ -29,25 +21,17 @@ namespace Lunar.Scene
         {
             fadeLoad.FadeIn(durationFadeIn);
             yield return new WaitForSeconds(durationFadeIn);
-            try
+            SceneManager.LoadScene(sceneName);
+            var controller = FindObjectOfType<BaseSceneController>();
+            if (controller != null)
             {
-                SceneManager.LoadScene(sceneName);
-                var controller = FindObjectOfType<BaseSceneController>();
-                if (controller != null)
-                {
-                    controller.SetupData(data);
-                }
+                controller.SetupData(data);
             }
-            finally
+            if (gcCollect)
             {
-                // The fade always opens again, even when the new scene failed to set up.
-                if (gcCollect)
-                {
-                    System.GC.Collect();
-                }
-                fadeLoad.FadeOut(durationFadeOut);
-                mIsLoading = false;
+                System.GC.Collect();
             }
+            fadeLoad.FadeOut(durationFadeOut);
         }
     }
 }
