@@ -1,43 +1,23 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static Session;
 
 /// <summary>
 /// The faults that broke the hint, the trace, sign-in and the comeback count, each played through the start.
 /// </summary>
 public class FaultTests
 {
-    private const string SAVE_101_102_DONE = "{\"coin\":100,\"chestLevel\":0,\"currentChestProgress\":0,\"listPacks\":[{\"packId\":1,\"isUnlocked\":true,\"listCompletedShape\":[101,102]},{\"packId\":2,\"isUnlocked\":true,\"listCompletedShape\":[]}]}";
-
-    private static string Boot(string prefsJson)
-    {
-        string path = Path.Combine(Path.GetTempPath(), "fault-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(path, prefsJson);
-        typeof(AnalyticsUtils).GetField("pausedTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new DateTime(1970, 1, 1));
-        GameStart.Boot(path);
-        Run("wait 2");
-        return path;
-    }
-
     /// <summary>
-    /// Opens the shape at this order of the pack from the menu, with the tutorial already seen.
+    /// Opens the shape at this order of the pack from the menu, with 101 and 102 done and the tutorial seen.
     /// </summary>
     private static void Open(string pack, int order)
     {
-        Boot("{\"TUTORIAL_KEY\": 1, \"USER_DATA_KEY\": " + System.Text.Json.JsonSerializer.Serialize(SAVE_101_102_DONE) + "}");
+        Boot(Prefs(100, Pack(1, 101, 102) + "," + Pack(2)));
         Run("click " + pack, "wait 1", "click " + order, "wait 2");
-    }
-
-    private static void Run(params string[] commands)
-    {
-        foreach (var c in commands)
-        {
-            Assert.DoesNotContain("error", GameStart.Execute(c));
-        }
     }
 
     /// <summary>
@@ -64,11 +44,6 @@ public class FaultTests
         {
             throw error;
         }
-    }
-
-    private static string Line(string name)
-    {
-        return GameStart.Show().Split('\n').FirstOrDefault(l => l.StartsWith(name + " ("));
     }
 
     /// <summary>
@@ -141,7 +116,7 @@ public class FaultTests
         string path = Boot("{\"FIRST_DAY_PLAY_KEY\": 20261201, \"LAST_TIME_PLAY_KEY\": 20261201}");
         Assert.Contains("Firebase Analytics: event OpenGame_ComebackUser", EngineHost.Printed);
         Assert.Contains(EngineHost.Printed, l => l.EndsWith("MenuUser_Comeback)"));
-        Assert.Contains("\"LAST_TIME_PLAY_KEY\": " + today, File.ReadAllText(path).Replace(":" + today, ": " + today));
+        Assert.Equal(today, System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(path))["LAST_TIME_PLAY_KEY"].GetValue<int>());
 
         Boot("{\"FIRST_DAY_PLAY_KEY\": " + today + ", \"LAST_TIME_PLAY_KEY\": " + today + "}");
         Assert.Contains("Firebase Analytics: event OpenGame_Onday", EngineHost.Printed);

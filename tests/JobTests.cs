@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
+using static Session;
 
 /// <summary>
 /// One test a job of the plan (1 to 16), played through the start as a player does.
@@ -15,68 +16,6 @@ using Xunit;
 public class JobTests
 {
     private const string STORE = "http://play.google.com/store/apps/details?id=";
-
-    private static string Pack(int packId, params int[] done)
-    {
-        return "{\"packId\":" + packId + ",\"isUnlocked\":true,\"listCompletedShape\":[" + string.Join(",", done) + "]}";
-    }
-
-    /// <summary>
-    /// A prefs file holding a saved profile; the tutorial is marked seen unless asked.
-    /// </summary>
-    private static string Prefs(int coin, string packs, int chestProgress = 0, bool tutorialSeen = true)
-    {
-        string user = "{\"coin\":" + coin + ",\"chestLevel\":0,\"currentChestProgress\":" + chestProgress + ",\"listPacks\":[" + packs + "]}";
-        return "{" + (tutorialSeen ? "\"TUTORIAL_KEY\":1," : "") + "\"USER_DATA_KEY\":" + JsonValue.Create(user).ToJsonString() + "}";
-    }
-
-    /// <summary>
-    /// Starts the game on a prefs file (a new one when null) and waits for the menu.
-    /// </summary>
-    private static string Boot(string prefsJson = null, string path = null)
-    {
-        if (path == null)
-        {
-            path = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N") + ".json");
-            if (prefsJson != null)
-            {
-                File.WriteAllText(path, prefsJson);
-            }
-        }
-        SetPausedTime(new DateTime(1970, 1, 1));
-        UnityEngine.Random.InitState(1);
-        GameStart.Boot(path);
-        Run("wait 2");
-        return path;
-    }
-
-    private static void SetPausedTime(DateTime time)
-    {
-        typeof(AnalyticsUtils).GetField("pausedTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, time);
-    }
-
-    private static void Run(params string[] commands)
-    {
-        foreach (var c in commands)
-        {
-            Assert.DoesNotContain("error", GameStart.Execute(c));
-        }
-    }
-
-    private static void Play(string pack, int order)
-    {
-        Run("click " + pack, "wait 0.5", "click " + order, "wait 2");
-    }
-
-    private static string[] Lines()
-    {
-        return GameStart.Show().Split('\n');
-    }
-
-    private static string Line(string name)
-    {
-        return Lines().FirstOrDefault(l => l.StartsWith(name + " ("));
-    }
 
     /// <summary>
     /// The quoted text of the first shown element of that name, null when none shows.
