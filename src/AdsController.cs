@@ -36,13 +36,14 @@ public class AdsController : MonoBehaviour
     }
 
     /// <summary>
-    /// Polls every frame until a banner is allowed and ready, shows the first such in list order,
-    /// then stops.
+    /// Polls once a second, so banners still loading at start get their chance, until a banner is
+    /// allowed and ready; shows the first such in list order, then stops.
     /// </summary>
     private IEnumerator DoShowFirstBanner()
     {
         while (true)
         {
+            yield return new WaitForSeconds(1f);
             foreach (var banner in bannerAds)
             {
                 if (banner.AllowShowAds() && banner.CanShowAds())
@@ -52,7 +53,6 @@ public class AdsController : MonoBehaviour
                     yield break;
                 }
             }
-            yield return null;
         }
     }
 

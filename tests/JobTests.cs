@@ -377,8 +377,12 @@ public class JobTests
     public void Job13_TheBannerShowsAtStartRewardedVideosStopAtTheirCapAndAFinishShowsAnAd()
     {
         Boot(Prefs(100, Pack(1)));
-        Assert.Equal(1, Count("Unity Ads: show banner"));
+        // The Facebook banner comes first, and refreshes after Banner_FbRefreshPeriod.
+        Assert.Equal(1, Count("AdView fb_banner shown at BOTTOM"));
+        Assert.Equal(0, Count("Unity Ads: show banner"));
         Assert.Equal(1, Count("event ShowBannerOk_"));
+        Run("wait 45");
+        Assert.Equal(2, Count("AdView fb_banner shown at BOTTOM"));
         Play("Basic", 1);
         for (int i = 0; i < 3; i++)
         {
