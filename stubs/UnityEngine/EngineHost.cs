@@ -77,8 +77,7 @@ namespace UnityEngine
             sKeysDown.Clear();
             sKeysDown.UnionWith(sKeysPending);
             sKeysPending.Clear();
-            var behaviours = new List<MonoBehaviour>();
-            foreach (GameObject root in RootObjects) CollectLive(root.mTransform, behaviours);
+            List<MonoBehaviour> behaviours = LiveBehaviours();
             foreach (MonoBehaviour b in behaviours)
             {
                 if (b.mStarted || !b.mAwoken || !b.isActiveAndEnabled) continue;
@@ -90,11 +89,10 @@ namespace UnityEngine
             {
                 if (b.mStarted && b.isActiveAndEnabled) Call(b, Messages.Of(b).Update, null);
             }
+            StopInactiveCoroutines();
             foreach (Coroutine c in sCoroutines.ToArray())
             {
-                if (c.mDone) continue;
-                if (Object.IsNull(c.mOwner) || !c.mOwner.gameObject.activeInHierarchy) c.mDone = true;
-                else if (c.Ready) c.Step();
+                if (!c.mDone && c.Ready) c.Step();
             }
             sCoroutines.RemoveAll(c => c.mDone);
             foreach (Delegate d in FrameTick?.GetInvocationList() ?? new Delegate[0])
@@ -124,9 +122,7 @@ namespace UnityEngine
         public static void Resume() => SendPause(false);
         private static void SendPause(bool paused)
         {
-            var behaviours = new List<MonoBehaviour>();
-            foreach (GameObject root in RootObjects) CollectLive(root.mTransform, behaviours);
-            foreach (MonoBehaviour b in behaviours)
+            foreach (MonoBehaviour b in LiveBehaviours())
             {
                 if (b.mAwoken && !b.mDestroyed) Call(b, Messages.Of(b).Pause, paused ? sTrue : sFalse);
             }
@@ -181,6 +177,14 @@ namespace UnityEngine
                 sBuilding--;
             }
             foreach (GameObject root in RootObjects) AwakeTree(root);
+        }
+
+        // Behaviours of the active objects of the loaded scenes, in hierarchy order.
+        private static List<MonoBehaviour> LiveBehaviours()
+        {
+            var list = new List<MonoBehaviour>();
+            foreach (GameObject root in RootObjects) CollectLive(root.mTransform, list);
+            return list;
         }
 
         private static void CollectLive(Transform t, List<MonoBehaviour> list)

@@ -13,6 +13,9 @@ namespace UnityEngine
 {
     internal static class Serializer
     {
+        // How deep nested serializable classes go, as Unity's serializer limits them.
+        internal const int MaxDepth = 7;
+
         private static readonly Dictionary<Type, FieldInfo[]> sFields = new Dictionary<Type, FieldInfo[]>();
 
         // Serialized fields of a type, base class fields first; engine base classes stop the walk.
@@ -57,7 +60,7 @@ namespace UnityEngine
             if (t == typeof(string)) return "";
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (ElementType(t) != null) return Activator.CreateInstance(t);
-            if (IsPlainClass(t) && depth < 7)
+            if (IsPlainClass(t) && depth < MaxDepth)
             {
                 object o = Activator.CreateInstance(t, true);
                 FillNulls(o, depth + 1);
@@ -73,7 +76,7 @@ namespace UnityEngine
             {
                 object v = f.GetValue(o);
                 if (v == null) f.SetValue(o, Empty(f.FieldType, depth));
-                else if (IsPlainClass(f.FieldType) && depth < 7) FillNulls(v, depth + 1);
+                else if (IsPlainClass(f.FieldType) && depth < MaxDepth) FillNulls(v, depth + 1);
             }
         }
 
@@ -103,7 +106,7 @@ namespace UnityEngine
             }
             if (IsPlainClass(t))
             {
-                if (depth >= 7) return null;
+                if (depth >= MaxDepth) return null;
                 object n = Activator.CreateInstance(t, true);
                 CopyFields(v, n, map, depth + 1);
                 return n;
@@ -210,7 +213,7 @@ namespace UnityEngine
                 foreach (object item in (IList)v) WriteValue(w, item, e, depth);
                 w.WriteEndArray();
             }
-            else if (v == null || depth >= 7) { w.WriteStartObject(); w.WriteEndObject(); }
+            else if (v == null || depth >= Serializer.MaxDepth) { w.WriteStartObject(); w.WriteEndObject(); }
             else WriteObject(w, v, depth + 1);
         }
 

@@ -113,9 +113,7 @@ namespace UnityEngine
         {
             var rt = new RectTransform();
             rt.mGameObject = mGameObject;
-            rt.mLocalPosition = mLocalPosition;
-            rt.mLocalRotation = mLocalRotation;
-            rt.mLocalScale = mLocalScale;
+            rt.CopyFrom(this);
             rt.mParent = mParent;
             rt.mChildren = mChildren;
             foreach (Transform c in mChildren) c.mParent = rt;
