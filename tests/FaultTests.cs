@@ -104,7 +104,7 @@ public class FaultTests
     public void SignInAtStartGoesThroughTheLocalUser()
     {
         typeof(SocialManager).GetField("authenticated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        Boot("{}");
+        Boot();
         Assert.Contains(EngineHost.Printed, l => l.StartsWith("Social: signed in"));
         Assert.True(Social.localUser.authenticated);
     }

@@ -96,8 +96,7 @@ public class JobTests
     [Fact]
     public void Job01_SplashWaitsThenFadesIntoTheMenuAndTheManagersStayOne()
     {
-        SetPausedTime(new DateTime(1970, 1, 1));
-        GameStart.Boot(Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N") + ".json"));
+        Boot(wait: "");
         var loader = GameLoadManager.Instance;
         Run("wait 0.7");
         Assert.Equal("One Line", Text("Splash title"));

@@ -192,8 +192,7 @@ public class RulesTests
     [Fact]
     public void AnalyticsCountsAnOpenOnlyAfterThirtyMinutesAway()
     {
-        var paused = Field(typeof(AnalyticsUtils), "pausedTime");
-        paused.SetValue(null, new DateTime(1970, 1, 1));
+        Session.SetPausedTime(new DateTime(1970, 1, 1));
         int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
         new GameObject("PlayfabLogin").AddComponent<Lunar.Playfab.PlayfabLogin>();
         new GameObject("GameLoadManager").AddComponent<GameLoadManager>();
@@ -207,7 +206,7 @@ public class RulesTests
         EngineHost.Resume();
         Assert.Empty(EngineHost.Printed);
 
-        paused.SetValue(null, DateTime.Now.AddMinutes(-45));
+        Session.SetPausedTime(DateTime.Now.AddMinutes(-45));
         EngineHost.Resume();
         Assert.Equal(new[] { "Firebase Analytics: event OpenGame_Onday", "Firebase Analytics: event login" }, EngineHost.Printed);
         Assert.Equal(0, EngineHost.ExceptionCount);

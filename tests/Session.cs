@@ -25,9 +25,9 @@ internal static class Session
     }
 
     /// <summary>
-    /// Starts the game on a prefs file (a new one when null) and waits for the menu.
+    /// Starts the game on a prefs file (a new one when null) and waits, by default until the menu shows.
     /// </summary>
-    internal static string Boot(string prefsJson = null, string path = null)
+    internal static string Boot(string prefsJson = null, string path = null, string wait = "wait 2")
     {
         if (path == null)
         {
@@ -40,7 +40,7 @@ internal static class Session
         SetPausedTime(new DateTime(1970, 1, 1));
         UnityEngine.Random.InitState(1);
         GameStart.Boot(path);
-        Run("wait 2");
+        Run(wait);
         return path;
     }
 
