@@ -95,6 +95,30 @@ public class ComplexLineShape : OneLineShape
         SetupRotate();
     }
 
+    public override void ClearAllObject()
+    {
+        base.ClearAllObject();
+        // Arrow and double lines are pooled like the normal lines; dot effects are made anew on
+        // each set-up, so the old ones are destroyed.
+        foreach (var s in listArrowEdges)
+        {
+            s.gameObject.SetActive(false);
+        }
+        listArrowEdges.Clear();
+
+        foreach (var s in listRepeatEdges)
+        {
+            s.gameObject.SetActive(false);
+        }
+        listRepeatEdges.Clear();
+
+        foreach (var d in dotEffects)
+        {
+            Destroy(d.gameObject);
+        }
+        dotEffects.Clear();
+    }
+
     public void PlayCreateAnimation(float delay)
     {
         float startScale = 2.5f;

@@ -134,7 +134,7 @@ public class InGameGameOverChestGroup : MonoBehaviour
         Vector3 midPoint =
             perpendicularVToTarget * UnityEngine.Random.Range(0f, 1.2f)
             + vToTarget * UnityEngine.Random.Range(0f, 0.5f);
-        DOTween.To(() => 0, (f) =>
+        DOTween.To(() => 0f, (f) =>
         {
             // Nested Lerps trace a quadratic Bezier curve from start through the control point to
             // the target.

@@ -7,7 +7,7 @@ using Xunit;
 using static Session;
 
 /// <summary>
-/// The faults that broke the hint, the trace, sign-in and the comeback count, each played through the start.
+/// The faults that broke the hint, the trace, sign-in, the comeback count, a shape set up again and the chest coin flight, each played through the start.
 /// </summary>
 public class FaultTests
 {
@@ -121,5 +121,30 @@ public class FaultTests
         Boot("{\"FIRST_DAY_PLAY_KEY\": " + today + ", \"LAST_TIME_PLAY_KEY\": " + today + "}");
         Assert.Contains("Firebase Analytics: event OpenGame_Onday", EngineHost.Printed);
         Assert.Contains(EngineHost.Printed, l => l.EndsWith("MenuUser_New)"));
+    }
+
+    [Fact]
+    public void AShapeSetUpAgainFromTheEditorDropsTheOldDoubleLineAndCanBeFinished()
+    {
+        Open("Double", 1);
+        var processor = UnityEngine.Object.FindObjectOfType<DrawProcessor>();
+        string shape101 = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(GameScenes.DataDir, "pack_1.json")))["shapeDatas"][0].ToJsonString();
+        typeof(DrawProcessor).GetField("debugShapeJsonData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(processor, shape101);
+        Array.Find(typeof(DrawProcessor).GetMethods(), m => m.GetCustomAttribute<ContextMenu>()?.menuItem == "Setup Debug By Json Data").Invoke(processor, null);
+        Assert.Null(Line("repeat edge_[0-1]"));
+
+        Run("drag 340 810 740 810 540 1160 340 810", "wait 1");
+        Assert.Contains("Completed Filling", EngineHost.Printed);
+        Assert.Equal(0, EngineHost.ExceptionCount);
+    }
+
+    [Fact]
+    public void ChestCoinsFlyThroughTheMiddleToTheCounter()
+    {
+        Boot(Prefs(100, Pack(1, 101), 5));
+        Run("click Basic", "wait 1", "click 2", "wait 2");
+        Run("drag 740 1060 540 1260 340 1060 740 1060 740 760 340 760 340 1060", "wait 7", "click ClaimText", "wait 0.5");
+        // The chest opens at y 1000 and the counter sits at y 1820.
+        Assert.Contains(Lines(), l => l.StartsWith("Chest coin(Clone) (") && int.Parse(l.Split(',', ')')[2]) is > 1100 and < 1720);
     }
 }
