@@ -142,7 +142,7 @@ public class FaultTests
     public void ChestCoinsFlyThroughTheMiddleToTheCounter()
     {
         Boot(Prefs(100, Pack(1, 101), 5));
-        Run("click Basic", "wait 1", "click 2", "wait 2");
+        Play("Basic", 2);
         Run("drag 740 1060 540 1260 340 1060 740 1060 740 760 340 760 340 1060", "wait 7", "click ClaimText", "wait 0.5");
         // The chest opens at y 1000 and the counter sits at y 1820.
         Assert.Contains(Lines(), l => l.StartsWith("Chest coin(Clone) (") && int.Parse(l.Split(',', ')')[2]) is > 1100 and < 1720);
