@@ -38,9 +38,9 @@ public class ConvertXFlowData : MonoBehaviour
         var center = xflowData.Center();
         for (int i= 0; i < vertices.Count; i++)
         {
-            // Positions are mirrored around the bounding-box centre on both axes; with x from 0 to
-            // 200 the centre is 100, so x=40 becomes 60.
-            data.vertices.Add(new Vector2(center.x - vertices[i].x, center.y - vertices[i].y));
+            // Positions are taken relative to the bounding-box centre, with y flipped since the
+            // editor's y grows downward; with x from 0 to 200 the centre is 100, so x=40 becomes -60.
+            data.vertices.Add(new Vector2(vertices[i].x - center.x, center.y - vertices[i].y));
         }
         // add edges of shape
         foreach(var edge in xflowData.edges)

@@ -31,7 +31,7 @@ public class DataManager : MonoBehaviour
 
     private void Awake()
     {
-        if(_Instance == null) {
+        if(_Instance == null || _Instance == this) {
             _Instance = this;
             LoadUserData();
             DontDestroyOnLoad(gameObject);

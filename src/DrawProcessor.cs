@@ -68,13 +68,13 @@ public class DrawProcessor : MonoBehaviour
         hinter.SetupShape(shapeData);
         
         Color vertColor = Color.cyan, edgeColor = Color.blue;
-        UColorUtils.ParseHexString(shapeData.verticeColor, out vertColor);
-        UColorUtils.ParseHexString(shapeData.edgeColor, out edgeColor);
+        vertColor = UColorUtils.TryParseHexString(shapeData.verticeColor, vertColor);
+        edgeColor = UColorUtils.TryParseHexString(shapeData.edgeColor, edgeColor);
         
         shape.SetupShape(shapeData, segmentGenerator, vertColor, edgeColor);
         
         Color drawEdge = Color.Lerp(edgeColor, vertColor, 0.25f);
-        UColorUtils.ParseHexString(shapeData.drawColor, out drawEdge);
+        drawEdge = UColorUtils.TryParseHexString(shapeData.drawColor, drawEdge);
         
         SetupDrawEdge(drawEdge);
     }

@@ -171,6 +171,7 @@ public class GameScreenController : BaseSceneController
                     int fromCoin = nCoin;
                     DataManager.ReceiveRewardedCoin();
                     uiController.CollectCoin(fromCoin, nCoin);
+                    uiController.SetHintAvailable(IsHintAvaiable);
                     uiController.SetRewardVideoAvailable(rewardedVideoAvailable);
                 }
             });

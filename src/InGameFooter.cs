@@ -33,6 +33,8 @@ public class InGameFooter : MonoBehaviour
     [SerializeField]
     private RectTransform botGroup;
 
+    private bool isHintAvailable = true;
+
     void Start()
     {
         InitListener();
@@ -98,8 +100,8 @@ public class InGameFooter : MonoBehaviour
 
     private void OnHintClick()
     {
-        // Locks the hint button for 1.25 seconds to block repeated taps; its availability is also
-        // set from outside.
+        // Locks the hint button for 1.25 seconds to block repeated taps; then it takes back the
+        // availability last set from outside.
         hintButton.interactable = false;
         StartCoroutine(DelayToShowHint());
         if (OnHintClickListener != null)
@@ -109,7 +111,7 @@ public class InGameFooter : MonoBehaviour
     private IEnumerator DelayToShowHint()
     {
         yield return new WaitForSeconds(1.25f);
-        hintButton.interactable = true;
+        hintButton.interactable = isHintAvailable;
     }
 
     private void OnUndoClick()
@@ -147,6 +149,7 @@ public class InGameFooter : MonoBehaviour
     #region OnHintShapeAvaiableChanged
     public void SetHintAvaiable(bool isAvailable)
     {
+        isHintAvailable = isAvailable;
         hintButton.interactable = isAvailable;
     }
     #endregion

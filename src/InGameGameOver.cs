@@ -163,11 +163,12 @@ public class InGameGameOver : MonoBehaviour
     }
 
     /// <summary>
-    /// The fadeFogBg argument is not read; the fog always fades in.
+    /// fadeFogBg is false when the chest flow has already faded the fog in.
     /// </summary>
     private void ShowFinishPack(bool fadeFogBg = true)
     {
-        FadeFogBg();
+        if (fadeFogBg)
+            FadeFogBg();
         completedEffect.ShowPackCompleted(0.25f);
         mAudio.OnPackCompleted();
         ShowBtn(playBtn);
@@ -283,10 +284,12 @@ public class InGameGameOver : MonoBehaviour
     {
         DoShowFinishUnlockChest(() =>
         {
-            // Hides the chest panel and claim button before the pack screen so they do not overlap
+            // Hides the chest panel and claim buttons before the pack screen so they do not overlap
             // it.
             center.gameObject.SetActive(false);
             claimBtn.gameObject.SetActive(false);
+            claimTextBtn.gameObject.SetActive(false);
+            playrewardedVideoX2Btn.gameObject.SetActive(false);
             ShowFinishPack(false);
         });
     }

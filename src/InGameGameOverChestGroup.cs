@@ -131,8 +131,8 @@ public class InGameGameOverChestGroup : MonoBehaviour
         // Rotating the direction 90 degrees in the plane bends each coin's path to the side for a
         // curved flight.
         Vector3 perpendicularVToTarget = new Vector3(-vToTarget.y, vToTarget.x, vToTarget.z);
-        Vector3 midPoint =
-            perpendicularVToTarget * UnityEngine.Random.Range(0f, 1.2f)
+        Vector3 midPoint = startPoint
+            + perpendicularVToTarget * UnityEngine.Random.Range(0f, 1.2f)
             + vToTarget * UnityEngine.Random.Range(0f, 0.5f);
         DOTween.To(() => 0f, (f) =>
         {

@@ -157,6 +157,9 @@ public class InGameGameOverTop : MonoBehaviour
         for (int i = 0; i < miniStars.Count; i++)
         {
             miniStars[i].position = starPoints[i].position;
+            // An earlier flight faded the star out on arrival.
+            var starImage = miniStars[i].GetComponent<Image>();
+            starImage.color = new Color(starImage.color.r, starImage.color.g, starImage.color.b, 1f);
         }
 
         StartCoroutine(MoveMiniStar(start, end, pFinishListener));
@@ -183,9 +186,8 @@ public class InGameGameOverTop : MonoBehaviour
             // Perpendicular to the flight direction, used to bow the path sideways.
             var startPos2 = new Vector3(-startPos.y, startPos.x, startPos.z);
 
-            // This offset is passed on as the curve's control point in world space, not added to
-            // the star's position.
-            var dt = startPos2 * UnityEngine.Random.Range(0f, 1.2f) + startPos * UnityEngine.Random.Range(0f, .5f);
+            // The curve's control point lies off the star's own position, beside its path.
+            var dt = miniStars[i].position + startPos2 * UnityEngine.Random.Range(0f, 1.2f) + startPos * UnityEngine.Random.Range(0f, .5f);
             MoveStar(miniStars[i], dt, target, duration, delay);
             // timeWait is the earliest arrival and totalDuration the latest; the bar fills between
             // them. Example: arrivals at 1.0s and 1.8s give a wait of 1.1s and a fill of 0.9s.

@@ -109,9 +109,8 @@ public class InGameHeader : MonoBehaviour
         var startPoint = coin.position;
         var space = target - startPoint;
         var space2 = new Vector3(-space.y, space.x, space.z);
-        // The curve's control point is this offset used directly as a world position, not added to
-        // startPoint.
-        var midPoint = space2 * Random.Range(0f, 1.2f) + space * Random.Range(0f, .5f);
+        // The curve's control point is this offset from startPoint.
+        var midPoint = startPoint + space2 * Random.Range(0f, 1.2f) + space * Random.Range(0f, .5f);
 
         DOTween.To(() => { return 0f; },
             (f) =>

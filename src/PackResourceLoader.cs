@@ -37,7 +37,7 @@ public class PackResourceLoader : MonoBehaviour
     
     private void Awake()
     {
-        if (_Instance == null) {
+        if (_Instance == null || _Instance == this) {
             _Instance = this;
             DontDestroyOnLoad(gameObject);
         } else {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using Lunar.Ads;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
@@ -292,6 +293,15 @@ public class JobTests
         Assert.Contains("\"currentChestProgress\":5,", SavedUser(path));
         Assert.Contains("\"packId\":1,\"isUnlocked\":true,\"listCompletedShape\":[101,102,103]}", SavedUser(path));
         Assert.Contains("\"packId\":2,\"isUnlocked\":true", SavedUser(path));
+
+        // A full chest on the pack's last shape: its buttons leave with it for the pack screen.
+        Boot(Prefs(100, Pack(1, 101, 102), 5));
+        Play("Basic", 3);
+        Trace(0, 1, 2, 3, 0);
+        Run("wait 7", "click ClaimText", "wait 5");
+        Assert.Equal("Pack completed!", Text("Completed text"));
+        Assert.Null(Line("ClaimText"));
+        Assert.Null(Line("x2"));
         Assert.Equal(0, EngineHost.ExceptionCount);
     }
 
@@ -313,6 +323,13 @@ public class JobTests
         Run("click Video", "wait 3");
         Assert.Equal("150", Text("Coin count"));
         Assert.EndsWith(" off", Line("Video"));
+
+        // With no coins the hint is off until a video pays for one.
+        Boot(Prefs(0, Pack(1)));
+        Play("Basic", 1);
+        Assert.EndsWith(" off", Line("Hint"));
+        Run("click Video", "wait 3");
+        Assert.EndsWith(" on", Line("Hint"));
         Assert.Equal(0, EngineHost.ExceptionCount);
     }
 
@@ -378,7 +395,7 @@ public class JobTests
         Boot(Prefs(100, Pack(1)));
         // The Facebook banner comes first, and refreshes after Banner_FbRefreshPeriod.
         Assert.Equal(1, Count("AdView fb_banner shown at BOTTOM"));
-        Assert.Equal(0, Count("Unity Ads: show banner"));
+        Assert.Equal(0, Count("Unity Ads: banner"));
         Assert.Equal(1, Count("event ShowBannerOk_"));
         Run("wait 45");
         Assert.Equal(2, Count("AdView fb_banner shown at BOTTOM"));
@@ -406,6 +423,25 @@ public class JobTests
         }
         Assert.NotNull(Line("Play"));
         Assert.Null(Line("Coin video"));
+
+        // A finish listener hears the other interstitials close.
+        var closed = new List<string>();
+        foreach (BaseVideoAds inter in new BaseVideoAds[] { UnityEngine.Object.FindObjectOfType<FacebookInterstitialAds>(), UnityEngine.Object.FindObjectOfType<AdmobInterstitialAds>() })
+        {
+            inter.AddFinishVideoListener(done => closed.Add(inter.GetType().Name + " " + done));
+            inter.LoadAds();
+            Run("wait 1");
+            inter.ShowAds();
+            Run("wait 1");
+        }
+        Assert.Equal(new[] { "FacebookInterstitialAds True", "AdmobInterstitialAds True" }, closed);
+
+        // With the Facebook banner clicked to its cap, the Unity banner shows through the banner API.
+        Boot(Prefs(100, Pack(1)), wait: "wait 0.5");
+        typeof(AdsDataLoader).GetField("mBannerFacebookClickCount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AdsDataLoader.Instance, 3);
+        Run("wait 1");
+        Assert.Equal(1, Count("Unity Ads: banner banner shown"));
+        Assert.Equal(0, Count("Unity Ads: show banner"));
         Assert.Equal(0, EngineHost.ExceptionCount);
     }
 

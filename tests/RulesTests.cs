@@ -175,6 +175,25 @@ public class RulesTests
     }
 
     [Fact]
+    public void ManagersReadBeforeTheirAwakeKeepThemselvesAcrossScenes()
+    {
+        // Another script's Awake reads both managers while the scene loads, before their own Awake.
+        EngineHost.RegisterScene("Managers read early", () =>
+        {
+            Data();
+            new GameObject("PackResourceLoader").AddComponent<PackResourceLoader>();
+            Assert.Equal(100, DataManager.coin);
+            Assert.NotNull(PackResourceLoader.Instance);
+        });
+        EngineHost.RegisterScene("Next", () => { });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Managers read early");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Next");
+        Assert.Equal(100, DataManager.coin);
+        Assert.NotNull(PackResourceLoader.Instance);
+        Assert.Equal(0, EngineHost.ExceptionCount);
+    }
+
+    [Fact]
     public void AnUnreadableSaveBecomesANewProfile()
     {
         PlayerPrefs.SetString("USER_DATA_KEY", "{\"coin\": 7, \"listPacks\": [");
@@ -228,7 +247,7 @@ public class RulesTests
         Assert.Equal(3, pack.packId);
         Assert.Equal(new[] { 301, 302 }, pack.shapeDatas.Select(s => s.shapeId));
         var shape = pack.shapeDatas[0];
-        Assert.Equal(new[] { new Vector2(100, 50), new Vector2(-100, 50), new Vector2(60, -50) }, shape.vertices);
+        Assert.Equal(new[] { new Vector2(-100, 50), new Vector2(100, 50), new Vector2(-60, -50) }, shape.vertices);
         Assert.Equal(new[] { new Vector2Int(0, 1) }, shape.arrowEdges);
         Assert.Equal(new[] { new Vector2Int(1, 2) }, shape.repeatEdges);
         Assert.Equal(new[] { new Vector2Int(2, 0) }, shape.edges);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads service: videos that report their result on a later frame.
+// Stand-in for the Unity Ads service: videos that report their result on a later frame, and a banner.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -50,6 +50,14 @@ namespace UnityEngine.Advertisements
                     pOptions.resultCallback(result);
                 }
             });
+        }
+
+        public static class Banner
+        {
+            public static void Show(string pPlacementId)
+            {
+                EngineHost.Print("Unity Ads: banner " + pPlacementId + (mInitialized ? " shown" : " not shown: not initialized"));
+            }
         }
     }
 }

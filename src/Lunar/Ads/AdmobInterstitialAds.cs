@@ -20,6 +20,10 @@ namespace Lunar.Ads
         void OnAdsClosed()
         {
             state = AdState.Idle;
+            if (OnFinishVideoListener != null)
+            {
+                OnFinishVideoListener(true);
+            }
         }
 
         public override void LoadAds()

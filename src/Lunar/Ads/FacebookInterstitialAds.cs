@@ -61,6 +61,7 @@ namespace Lunar.Ads
             {
                 Debug.LogError("FAN: ad failed to load with error: " + error);
                 loadState = InterstitialState.None;
+                interstitialAd.Dispose();
             });
 
             interstitialAd.InterstitialAdWillLogImpression = (() =>
@@ -108,6 +109,10 @@ namespace Lunar.Ads
             // Dispose the interstitial ad after it's shown.
             if (interstitialAd != null)
                 interstitialAd.Dispose();
+            if (OnFinishVideoListener != null)
+            {
+                OnFinishVideoListener(true);
+            }
         }
     }
 }

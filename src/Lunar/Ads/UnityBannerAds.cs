@@ -5,8 +5,7 @@ using UnityEngine.UI;
 namespace Lunar.Ads
 {
     /// <summary>
-    /// Banner driven by Unity Ads Show with a result callback; the state returns to Idle when the
-    /// callback fires.
+    /// Banner shown through the Unity Ads banner API once its placement is ready.
     /// </summary>
     public class UnityBannerAds : BaseBannerAds
     {
@@ -42,9 +41,7 @@ namespace Lunar.Ads
         public override void ShowBanner()
         {
             // Shows regardless of CanShowAds; callers should check it first.
-            ShowOptions so = new ShowOptions();
-            so.resultCallback = HandleShowResult;
-            Advertisement.Show(AdPlacementID, so);
+            Advertisement.Banner.Show(AdPlacementID);
             adState = AdState.Showing;
         }
 

@@ -44,9 +44,9 @@ namespace Lunar.Ads
                 }
             };
 
-            Advertisement.Show(AdPlacementID, so);
-            // Set after Show; stays Playing until the result callback fires.
+            // Set before Show, so a result reported at once still puts the state back to Idle.
             state = AdState.Playing;
+            Advertisement.Show(AdPlacementID, so);
             AdsDataLoader.Instance.OnWatchRewardUnity();
         }
 

@@ -34,9 +34,9 @@ namespace Lunar.Ads
         {
             ShowOptions so = new ShowOptions();
             so.resultCallback = HandleShowResult;
-            Advertisement.Show(AdPlacementID, so);
-            // Playing remains until HandleShowResult runs.
+            // Set before Show; Playing remains until HandleShowResult runs, even at once.
             state = AdState.Playing;
+            Advertisement.Show(AdPlacementID, so);
             AdsDataLoader.Instance.OnPlayInterUnity();
         }
 

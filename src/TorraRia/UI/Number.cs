@@ -20,6 +20,7 @@ namespace TorraRia.UI
                 {
                     _sprites = value;
                     UpdateDigitImages();
+                    UpdateDigitImagePos();
                 }
             }
         }
