@@ -67,14 +67,12 @@ public class DrawProcessor : MonoBehaviour
         this.shapeData = shapeData;
         hinter.SetupShape(shapeData);
         
-        Color vertColor = Color.cyan, edgeColor = Color.blue;
-        vertColor = UColorUtils.TryParseHexString(shapeData.verticeColor, vertColor);
-        edgeColor = UColorUtils.TryParseHexString(shapeData.edgeColor, edgeColor);
+        Color vertColor = UColorUtils.TryParseHexString(shapeData.verticeColor, Color.cyan);
+        Color edgeColor = UColorUtils.TryParseHexString(shapeData.edgeColor, Color.blue);
         
         shape.SetupShape(shapeData, segmentGenerator, vertColor, edgeColor);
         
-        Color drawEdge = Color.Lerp(edgeColor, vertColor, 0.25f);
-        drawEdge = UColorUtils.TryParseHexString(shapeData.drawColor, drawEdge);
+        Color drawEdge = UColorUtils.TryParseHexString(shapeData.drawColor, Color.Lerp(edgeColor, vertColor, 0.25f));
         
         SetupDrawEdge(drawEdge);
     }

@@ -44,27 +44,5 @@ namespace Lunar.Ads
             Advertisement.Banner.Show(AdPlacementID);
             adState = AdState.Showing;
         }
-
-
-        void HandleShowResult(ShowResult result)
-        {
-            if (result == ShowResult.Finished)
-            {
-                Debug.Log("Video completed - Offer a reward to the player");
-
-            }
-            else if (result == ShowResult.Skipped)
-            {
-                Debug.LogWarning("Video was skipped - Do NOT reward the player");
-
-            }
-            else if (result == ShowResult.Failed)
-            {
-                Debug.LogError("Video failed to show");
-            }
-
-            // Any result, including Failed, puts the banner back to Idle.
-            adState = AdState.Idle;
-        }
     }
 }
