@@ -134,7 +134,6 @@ public class ComplexLineShape : OneLineShape
     private void UpdateCreateAnimation(float pScale)
     {
         Vector3 scale = pScale * Vector3.one;
-        float LineWidth = Mathf.Min(1, 1 / pScale);
         foreach (Image d in listDots)
         {
             d.transform.localScale = scale;
@@ -143,13 +142,13 @@ public class ComplexLineShape : OneLineShape
 
     private void CreateDotEffect(SegmentGenerator generator, Vector2 pos, Color effectColor)
     {
-        Image dot = Instantiate(dotEffectPrefab);
-        dot.rectTransform.SetParent(dotRoot);
-        dot.rectTransform.localScale = Vector3.one;
-        dot.rectTransform.localRotation = Quaternion.identity;
-        dot.rectTransform.anchoredPosition = pos * ratioSize;
-        dotEffects.Add(dot);
-        dot.color = effectColor;
+        Image dotEffect = Instantiate(dotEffectPrefab);
+        dotEffect.rectTransform.SetParent(dotRoot);
+        dotEffect.rectTransform.localScale = Vector3.one;
+        dotEffect.rectTransform.localRotation = Quaternion.identity;
+        dotEffect.rectTransform.anchoredPosition = pos * ratioSize;
+        dotEffects.Add(dotEffect);
+        dotEffect.color = effectColor;
     }
 
     private void CreateArrowEdge(SegmentGenerator generator, Vector2 startPoint, Vector2 endPoint, Color segColor)
@@ -310,9 +309,9 @@ public class ComplexLineShape : OneLineShape
     public Segment FindDrawableEdge(int start, int end)
     {
         //normal edge
-        int nEdgeIndex = data.IsNormalEdge(start, end);
-        if (nEdgeIndex >= 0 && listEdges[nEdgeIndex].existPath)
-            return listEdges[nEdgeIndex];
+        int normalEdgeIndex = data.IsNormalEdge(start, end);
+        if (normalEdgeIndex >= 0 && listEdges[normalEdgeIndex].existPath)
+            return listEdges[normalEdgeIndex];
 
         //arrow edge
         int arrowEdgeIndex = data.IsArrowEdge(start, end);
@@ -330,12 +329,12 @@ public class ComplexLineShape : OneLineShape
     public void EraseEdge(int start, int end)
     {
         //normal edge
-        int nEdgeIndex = data.IsNormalEdge(start, end);
-        if (nEdgeIndex >= 0)
+        int normalEdgeIndex = data.IsNormalEdge(start, end);
+        if (normalEdgeIndex >= 0)
         {
-            listEdges[nEdgeIndex].Erase();
+            listEdges[normalEdgeIndex].Erase();
             // An erased edge goes to sibling index 0, so it renders beneath filled edges.
-            listEdges[nEdgeIndex].transform.SetSiblingIndex(0);
+            listEdges[normalEdgeIndex].transform.SetSiblingIndex(0);
             return;
         }
 
@@ -409,9 +408,9 @@ public class ComplexLineShape : OneLineShape
         }
     }
 
-    bool ExistPath(List<Segment> listEdges)
+    bool ExistPath(List<Segment> edges)
     {
-        foreach (var edge in listEdges)
+        foreach (var edge in edges)
         {
             if (edge.existPath)
                 return true;

@@ -20,7 +20,7 @@ public class ConvertXFlowData : MonoBehaviour
     [ContextMenu("Convert Asset")]
     public void ConvertAsset()
     {
-        shapeData = this.DoConvertAsset(asset);
+        shapeData = DoConvertAsset(asset);
     }
 
     /// <summary>
@@ -32,7 +32,7 @@ public class ConvertXFlowData : MonoBehaviour
         string jsonData = pAsset.text;
         xflowData = JsonUtility.FromJson<XFlowData>(jsonData);
         ShapeData data = new ShapeData();
-        data.packId = this.packId;
+        data.packId = packId;
         // add positions of shape
         var vertices = xflowData.vertices;
         var center = xflowData.Center();
@@ -46,19 +46,19 @@ public class ConvertXFlowData : MonoBehaviour
         foreach(var edge in xflowData.edges)
         {
             // Endpoints become vertex indices; an id not found gives -1 for that end.
-            var pE = xflowData.EdgeIntData(edge);
+            var edgeEnds = xflowData.EdgeIntData(edge);
             // Locked edges go to arrowEdges whatever their repeat count; unlocked edges with
             // repeat above 1 go to repeatEdges, all others to edges.
             if (edge.@lock)
             {
-                data.arrowEdges.Add(pE);
+                data.arrowEdges.Add(edgeEnds);
             }
             else
             {
                 if (edge.repeat > 1)
-                    data.repeatEdges.Add(pE);
+                    data.repeatEdges.Add(edgeEnds);
                 else
-                    data.edges.Add(pE);
+                    data.edges.Add(edgeEnds);
             }
         }
         return data;
@@ -66,25 +66,25 @@ public class ConvertXFlowData : MonoBehaviour
 
     public void ConvertListAssetToPack()
     {
-        this.packData = new PackData();
-        packData.name = this.packName;
-        packData.packId = this.packId;
-        for (int i = 0; i< this.listAsset.Count; i++)
+        packData = new PackData();
+        packData.name = packName;
+        packData.packId = packId;
+        for (int i = 0; i< listAsset.Count; i++)
         {
             var data = DoConvertAsset(listAsset[i]);
             // The shape id joins the pack id with a two-digit 1-based position: pack 3, file 5
             // gives 305. From 100 files on, the suffix grows to three digits and ids can collide
             // with other packs.
             data.shapeId = int.Parse(string.Format("{0}{1:00}", packId, i + 1));
-            data.packId = this.packId;
+            data.packId = packId;
             data.edgeColor = edgeColor;
             data.verticeColor = verticeColor;
             data.drawColor = drawColor;
-            this.packData.shapeDatas.Add(data);
+            packData.shapeDatas.Add(data);
         }
 
         // The pack JSON is only written to the log; nothing here saves it.
-        Debug.LogError(JsonUtility.ToJson(this.packData));
+        Debug.LogError(JsonUtility.ToJson(packData));
     }
 }
 
@@ -139,7 +139,7 @@ public class XFlowData
 
     public Vector2Int EdgeIntData(Edge edge)
     {
-        var startId = this.IndexOfV(edge.start);
+        var startId = IndexOfV(edge.start);
         var endId = IndexOfV(edge.end);
         return new Vector2Int(startId, endId);
     }

@@ -30,7 +30,7 @@ public class DrawProcessor : MonoBehaviour
     /// </summary>
     private const int PointerIdNone = -123456789;
 
-    private System.Action OnDrawFinishListener;
+    private Action OnDrawFinishListener;
 
     [Header("Setup")]
     [SerializeField] private DrawShapeAudio mAudio;
@@ -97,7 +97,7 @@ public class DrawProcessor : MonoBehaviour
         shape.AddCompletedEffectListener(OnShapeEffectFinished);
     }
 
-    public void AddDrawFinishListener(System.Action pListener)
+    public void AddDrawFinishListener(Action pListener)
     {
         // Removing first keeps a listener from being registered twice when this is called again
         // with the same delegate.
@@ -283,13 +283,13 @@ public class DrawProcessor : MonoBehaviour
         {
             // null when no fillable edge joins the last dot and the touched dot, so the segment
             // just follows the finger.
-            Segment finalEdge = shape.FindDrawableEdge(curDotId, dotMatchId);
-            if (finalEdge != null)
+            Segment drawableEdge = shape.FindDrawableEdge(curDotId, dotMatchId);
+            if (drawableEdge != null)
             {
                 Vector2 dotPos = shape.DotPos(dotMatchId);
                 // Re-anchors the rubber band at the newly reached dot before the chain grows.
                 drawSegment.SetupPoint(dotPos, localPos);
-                AddNewDotAndEdge(dotMatchId, finalEdge);
+                AddNewDotAndEdge(dotMatchId, drawableEdge);
                 return;
             }
         }
@@ -399,7 +399,7 @@ public class DrawProcessor : MonoBehaviour
             Debug.LogError("Error: cannot move");
 
         if(!loop)
-            this.mAudio.OnHint();
+            mAudio.OnHint();
     }
 
 
@@ -445,10 +445,9 @@ public class DrawProcessor : MonoBehaviour
             else
             {
                 int preDotIndex = dotChain[dotChain.Count - 2];
-                int curDotIndex = curDotId;
                 // The edge is erased before the dot is removed, while both of its end indices are
                 // still readable.
-                shape.EraseEdge(preDotIndex, curDotIndex);
+                shape.EraseEdge(preDotIndex, curDotId);
                 
                 dotChain.RemoveAt(dotChain.Count - 1);
                 // A single undo replays the reach effect on the new last dot; batch undos stop dot

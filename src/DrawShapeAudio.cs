@@ -12,8 +12,8 @@ public class DrawShapeAudio : MonoBehaviour
     public void OnConnect(int numberDot)
     {
         // Chains longer than the clip list keep playing the last clip.
-        int fit = Mathf.Min(numberDot, connectClip.Length-1);
-        AudioManager.PlaySound(audioSource, connectClip[fit]);
+        int clipIndex = Mathf.Min(numberDot, connectClip.Length-1);
+        AudioManager.PlaySound(audioSource, connectClip[clipIndex]);
     }
     
     public void OnCompleted()

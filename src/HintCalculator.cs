@@ -56,8 +56,7 @@ public class HintCalculator : MonoBehaviour
         
         public void AddNextNode(int nextNodeIndex, int weight, int fill = 0)
         {
-            LinkNode nextNode = new LinkNode(nextNodeIndex, weight, fill);
-            linkNodes.Add(nextNode);
+            linkNodes.Add(new LinkNode(nextNodeIndex, weight, fill));
             degree += weight;
         }
         
@@ -165,8 +164,8 @@ public class HintCalculator : MonoBehaviour
 
             // With odd-degree dots present, a full path must start at one of them, so a chain
             // starting on an even-degree dot is rejected at once.
-            int lastNodeOnChain = chain[0];
-            if (existOddVert && nodeDatas[lastNodeOnChain].degree % 2 == 0)
+            int firstNodeOnChain = chain[0];
+            if (existOddVert && nodeDatas[firstNodeOnChain].degree % 2 == 0)
             {
                 finalChain = new List<int>();
                 return false;
@@ -174,7 +173,7 @@ public class HintCalculator : MonoBehaviour
         }
         else
         {
-            //In first nextStep chain = empty, try all node
+            //In first step chain = empty, try all node
             for (int i = 0; i < nodeDatas.Count; i++)
             {
                 tempChain.Add(i);

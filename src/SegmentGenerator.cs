@@ -71,9 +71,8 @@ public class SegmentGenerator : MonoBehaviour
 
     public Segment GenNewSegment(SegmentType type)
     {
-        SegmentPool pool = GetPool(type);
+        return GetPool(type).GenNewSegment();
 
-        return pool.GenNewSegment();
     }
 
     SegmentPool GetPool(SegmentType type)
