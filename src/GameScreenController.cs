@@ -56,8 +56,7 @@ public class GameScreenController : BaseSceneController
     {
         get
         {
-            int value = PlayerPrefs.GetInt(TUTORIAL_KEY, 0);
-            return value == 0;
+            return PlayerPrefs.GetInt(TUTORIAL_KEY, 0) == 0;
         }
         set
         {
@@ -162,9 +161,9 @@ public class GameScreenController : BaseSceneController
         if (adsController != null && adsController.IsRewardedVideoAvailable())
         {
             AnalyticsUtils.LogEvent(AnalyticsUtils.Event.ShowRewardedVideoNormal);
-            adsController.PlayRewardedVideoAds(b =>
+            adsController.PlayRewardedVideoAds(rewarded =>
             {
-                if (b)
+                if (rewarded)
                 {
                     // The old balance is read before the reward so CollectCoin can animate from it
                     // to the new total.
@@ -197,11 +196,11 @@ public class GameScreenController : BaseSceneController
 
         // The chest reward is read before ChestLevelUp, because leveling up may change
         // DataManager.chestCoin.
-        int chestLevelS = DataManager.chestCoin;
+        int chestCoin = DataManager.chestCoin;
 
         // Show effect points on dots
         uiController.HideHeaderAndFooter();
-        uiController.SetupGameOverState(curPercentBefore, DataManager.chestLevel, nCoin, chestLevelS, DataManager.randomBonusCoin);
+        uiController.SetupGameOverState(curPercentBefore, DataManager.chestLevel, nCoin, chestCoin, DataManager.randomBonusCoin);
         uiController.SetupGameOverShapePoint(drawProcessor.allDots);
         drawProcessor.transform.DOScale(0.68f, 0.35f).SetEase(Ease.InOutSine);
         
@@ -212,7 +211,7 @@ public class GameScreenController : BaseSceneController
         if (curPercent == 1)
         {
             DataManager.ChestLevelUp();
-            DataManager.ReceiveChestCoin(chestLevelS);
+            DataManager.ReceiveChestCoin(chestCoin);
         }
 
         // Recorded last, so isNewShape and IsLastShapeOfPack above still reflect the state before
@@ -244,20 +243,20 @@ public class GameScreenController : BaseSceneController
         adsController.HideNativeAds();
     }
 
-    private void OnReceiveChestCoin(int nCoin, int multi)
+    private void OnReceiveChestCoin(int chestCoin, int multi)
     {
         // The base chest coins were already paid in OnCompletedShape, so only the extra multiples
         // are added. For example, multi 3 with 50 coins adds 100, and multi 1 adds nothing.
         multi -= 1;
         if (multi > 0)
         {
-            DataManager.ReceiveChestCoin(nCoin * multi);
+            DataManager.ReceiveChestCoin(chestCoin * multi);
         }
     }
 
-    private void OnReceiveRandomCoin(int nCoin)
+    private void OnReceiveRandomCoin(int randomBonusCoin)
     {
-        DataManager.ReceiveRandomCoin(nCoin);
+        DataManager.ReceiveRandomCoin(randomBonusCoin);
     }
 
     public override void SetupData(string jsonData)

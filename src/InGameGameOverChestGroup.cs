@@ -79,7 +79,7 @@ public class InGameGameOverChestGroup : MonoBehaviour
         // These seeds sit outside the 1 to 1.5 range of durations, so the first coin always
         // replaces both.
         float minDuration = 2;
-        float maxDuratino = 1;
+        float maxDuration = 1;
 
         for (int i = 0; i < nCoin; i++)
         {
@@ -95,7 +95,7 @@ public class InGameGameOverChestGroup : MonoBehaviour
             coin.anchoredPosition = coinPos;
             float duration = UnityEngine.Random.Range(1f, 1.5f);
             minDuration = Mathf.Min(minDuration, duration);
-            maxDuratino = Mathf.Max(maxDuratino, duration);
+            maxDuration = Mathf.Max(maxDuration, duration);
             MoveCoin(coin, targetCoinPos, duration);
 
             coins.Add(coin);
@@ -109,7 +109,7 @@ public class InGameGameOverChestGroup : MonoBehaviour
 
         // The count runs until the slowest coin lands, plus 0.15 s. Example: durations 1.1 and 1.4
         // give 0.45 s.
-        float increaseDuration = maxDuratino - minDuration + 0.15f;
+        float increaseDuration = maxDuration - minDuration + 0.15f;
         DOTween
             .To(() => { return startCoin; },
                 (n) => { coinStatus.SetCoinNumber(n); },

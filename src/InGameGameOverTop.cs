@@ -182,13 +182,13 @@ public class InGameGameOverTop : MonoBehaviour
             // launch times are spread out.
             var delay = delayAverage * UnityEngine.Random.Range(.9f, 1.1f) * randomOrder[i];
 
-            var startPos = target - miniStars[i].position;
+            var vToTarget = target - miniStars[i].position;
             // Perpendicular to the flight direction, used to bow the path sideways.
-            var startPos2 = new Vector3(-startPos.y, startPos.x, startPos.z);
+            var perpendicularVToTarget = new Vector3(-vToTarget.y, vToTarget.x, vToTarget.z);
 
             // The curve's control point lies off the star's own position, beside its path.
-            var dt = miniStars[i].position + startPos2 * UnityEngine.Random.Range(0f, 1.2f) + startPos * UnityEngine.Random.Range(0f, .5f);
-            MoveStar(miniStars[i], dt, target, duration, delay);
+            var midPoint = miniStars[i].position + perpendicularVToTarget * UnityEngine.Random.Range(0f, 1.2f) + vToTarget * UnityEngine.Random.Range(0f, .5f);
+            MoveStar(miniStars[i], midPoint, target, duration, delay);
             // timeWait is the earliest arrival and totalDuration the latest; the bar fills between
             // them. Example: arrivals at 1.0s and 1.8s give a wait of 1.1s and a fill of 0.9s.
             timeWait = Mathf.Min(timeWait, duration + delay);
@@ -270,24 +270,24 @@ public class InGameGameOverTop : MonoBehaviour
 
     /// <summary>
     /// Shuffle that draws a random remaining index each pass; length must be at least 1 or
-    /// database[0] throws.
+    /// remaining[0] throws.
     /// </summary>
     private List<int> GenRandomOrder(int length)
     {
-        var database = new List<int>();
+        var remaining = new List<int>();
         for (int i = 0; i < length; i++)
-            database.Add(i);
+            remaining.Add(i);
 
-        var data = new List<int>();
-        while (database.Count > 1)
+        var order = new List<int>();
+        while (remaining.Count > 1)
         {
-            var index = UnityEngine.Random.Range(0, database.Count);
-            data.Add(database[index]);
-            database.RemoveAt(index);
+            var index = UnityEngine.Random.Range(0, remaining.Count);
+            order.Add(remaining[index]);
+            remaining.RemoveAt(index);
         }
-        data.Add(database[0]);
+        order.Add(remaining[0]);
+        return order;
 
-        return data;
     }
 
     private bool RandBool { get { return UnityEngine.Random.Range(0f, 1f) > .5f; } }

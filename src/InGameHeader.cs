@@ -71,7 +71,7 @@ public class InGameHeader : MonoBehaviour
         // Deliberately inverted seeds so the first coin sets both; every duration falls in 1 to
         // 1.5.
         var minDuration = 2f;
-        var maxDuratino = 1f;
+        var maxDuration = 1f;
 
         for (int i = 0; i < nCoin; i++)
         {
@@ -85,7 +85,7 @@ public class InGameHeader : MonoBehaviour
 
             var duration = Random.Range(1f, 1.5f);
             minDuration = Mathf.Min(minDuration, duration);
-            maxDuratino = Mathf.Max(maxDuratino, duration);
+            maxDuration = Mathf.Max(maxDuration, duration);
             MoveCoin(newCoin, targetCoinPos, duration);
 
             coins.Add(newCoin);
@@ -99,7 +99,7 @@ public class InGameHeader : MonoBehaviour
 
         // The count rolls from the first arrival until just after the last. Example: arrivals at
         // 1.1s and 1.4s give 0.45s.
-        var increaseDuration = maxDuratino - minDuration + .15f;
+        var increaseDuration = maxDuration - minDuration + .15f;
 
         DOTween.To(() => { return startCoin; }, (n) => { coinStatus.SetCoinNumber(n); }, nextCoin, increaseDuration);
     }
@@ -107,10 +107,10 @@ public class InGameHeader : MonoBehaviour
     private void MoveCoin(RectTransform coin, Vector3 target, float duration)
     {
         var startPoint = coin.position;
-        var space = target - startPoint;
-        var space2 = new Vector3(-space.y, space.x, space.z);
+        var vToTarget = target - startPoint;
+        var perpendicularVToTarget = new Vector3(-vToTarget.y, vToTarget.x, vToTarget.z);
         // The curve's control point is this offset from startPoint.
-        var midPoint = startPoint + space2 * Random.Range(0f, 1.2f) + space * Random.Range(0f, .5f);
+        var midPoint = startPoint + perpendicularVToTarget * Random.Range(0f, 1.2f) + vToTarget * Random.Range(0f, .5f);
 
         DOTween.To(() => { return 0f; },
             (f) =>
