@@ -182,7 +182,7 @@ public class DataManager : MonoBehaviour
         {
             // For example, progress 30 against a level cost of 120 gives 0.25. A zero cost divides
             // to infinity or NaN.
-            return (float)chestProgress / (float)GetChestLevelExp(chestLevel - 1);
+            return (float)chestProgress / GetChestLevelExp(chestLevel - 1);
         }
     }
     public static int hintCost => I_MasterData.hintCost;
@@ -201,13 +201,13 @@ public class DataManager : MonoBehaviour
     private void LoadUserData()
     {
         var jsonData = PlayerPrefs.GetString(USER_DATA_KEY, string.Empty);
-        bool parseData = false;
+        bool isParsed = false;
         if (!string.IsNullOrEmpty(jsonData))
         {
             try
             {
                 userData = LitJson.JsonMapper.ToObject<UserData>(jsonData);
-                parseData = true;
+                isParsed = true;
             }catch(System.Exception ex)
             {
                 Debug.LogError("Load Data error: " + ex.Message);
@@ -215,7 +215,7 @@ public class DataManager : MonoBehaviour
         }
         // Missing or unreadable saves are replaced by a new profile with pack 1 unlocked and 100
         // coins, which overwrites the bad data.
-        if (!parseData)
+        if (!isParsed)
         {
             userData = new UserData();
             // unlock 1st pack

@@ -23,8 +23,7 @@ public class PackDataLoader : MonoBehaviour
     /// </summary>
     public PackData LoadData(int packId)
     {
-        var textAsset = this.GetTextAsset(packId);
-        var json = textAsset.text;
+        var json = GetTextAsset(packId).text;
         curPackData = JsonUtility.FromJson<PackData>(json);
         return curPackData;
     }

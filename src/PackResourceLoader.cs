@@ -120,8 +120,7 @@ public class PackResourceLoader : MonoBehaviour
         }
         // Returns the shared group object from the list, so changes made by the caller affect
         // every later lookup.
-        var shapeColorConfig = listColor[colorIndex];
-        return shapeColorConfig;
+        return listColor[colorIndex];
     }
 
     /// <summary>

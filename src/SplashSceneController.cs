@@ -17,6 +17,6 @@ public class SplashSceneController : MonoBehaviour
     {
         yield return null;
         yield return new WaitForSeconds(.75f);
-        GameLoadManager.Instance.ChangeScene("MenuScreen");
+        GameLoadManager.Instance.ChangeScene(SceneConst.S0_MENU);
     }
 }

@@ -152,10 +152,10 @@ namespace TorraRia.UI
                 return;
             }
 
-            List<int> visibleIndex = new List<int>();
+            List<int> visibleIndices = new List<int>();
             for (int iCell = minIndex; iCell <= maxIndex; iCell++)
             {
-                visibleIndex.Add(iCell);
+                visibleIndices.Add(iCell);
             }
 
             // Active cells already showing an index in range keep it. All others are hidden and
@@ -166,10 +166,10 @@ namespace TorraRia.UI
                 {
                     continue;
                 }
-                int iVisible = visibleIndex.IndexOf(cell.visibleIndex);
+                int iVisible = visibleIndices.IndexOf(cell.visibleIndex);
                 if (iVisible >= 0)
                 {
-                    visibleIndex.RemoveAt(iVisible);
+                    visibleIndices.RemoveAt(iVisible);
                 }
                 else
                 {
@@ -178,7 +178,7 @@ namespace TorraRia.UI
             }
 
             // Each remaining index gets a free pooled cell or a new one.
-            foreach (int iVisible in visibleIndex)
+            foreach (int iVisible in visibleIndices)
             {
                 SetupCell(GetUnuseCell(), iVisible);
             }
@@ -227,7 +227,7 @@ namespace TorraRia.UI
         protected virtual EndLessScrollCell GenFreshCell()
         {
             // SetParent keeps the world pose, so local rotation, scale and position are reset.
-            EndLessScrollCell cell = Instantiate(cellPrefab) as EndLessScrollCell;
+            EndLessScrollCell cell = Instantiate(cellPrefab);
             cell.mRectTransform.SetParent(cellRoot);
             cell.mRectTransform.localRotation = Quaternion.identity;
             cell.mRectTransform.localScale = Vector3.one;
