@@ -29,7 +29,7 @@ public class SocialManager : MonoBehaviour
     {
         if (Instance == null)
         {
-            Instance = this as SocialManager;
+            Instance = this;
             DontDestroyOnLoad(gameObject);
         }
         else

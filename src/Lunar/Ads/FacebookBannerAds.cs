@@ -52,7 +52,7 @@ namespace Lunar.Ads
             // Create an ad view.
             adView = new AdView(adUnitId, AdSize.BANNER_HEIGHT_50);
 
-            /// NOTE: You must pass the instance of the `GameObject` to `Register`, otherwise the ad will be destroyed.
+            // NOTE: You must pass the instance of the `GameObject` to `Register`, otherwise the ad will be destroyed.
             adView.Register(gameObject);
 
             currentAdViewPosition = AdPosition.BOTTOM;
