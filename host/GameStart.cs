@@ -34,7 +34,7 @@ public static class GameStart
         {
             return string.Empty;
         }
-        string result = string.Empty;
+        string result;
         try
         {
             result = Run(parts[0].ToLowerInvariant(), parts, commandLine.Trim());
@@ -47,23 +47,23 @@ public static class GameStart
         return result;
     }
 
-    private static string Run(string command, string[] p, string line)
+    private static string Run(string command, string[] parts, string line)
     {
         switch (command)
         {
             case "wait":
-                EngineHost.Advance(Num(p[1]));
+                EngineHost.Advance(Num(parts[1]));
                 return string.Empty;
             case "tap":
-                Tap(new Vector2(Num(p[1]), Num(p[2])));
+                Tap(new Vector2(Num(parts[1]), Num(parts[2])));
                 return string.Empty;
             case "drag":
-                Drag(p);
+                Drag(parts);
                 return string.Empty;
             case "click":
-                return Click(line.Substring(p[0].Length).Trim());
+                return Click(line.Substring(parts[0].Length).Trim());
             case "key":
-                EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), p[1], true));
+                EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true));
                 return string.Empty;
             case "pause":
                 EngineHost.Pause();
@@ -90,16 +90,16 @@ public static class GameStart
         EngineHost.PointerUp(0, pos);
     }
 
-    private static void Drag(string[] p)
+    private static void Drag(string[] parts)
     {
-        if (p.Length < 5 || p.Length % 2 == 0)
+        if (parts.Length < 5 || parts.Length % 2 == 0)
         {
             throw new ArgumentException("drag needs pairs of X Y");
         }
         var points = new List<Vector2>();
-        for (int i = 1; i < p.Length; i += 2)
+        for (int i = 1; i < parts.Length; i += 2)
         {
-            points.Add(new Vector2(Num(p[i]), Num(p[i + 1])));
+            points.Add(new Vector2(Num(parts[i]), Num(parts[i + 1])));
         }
         EngineHost.PointerDown(0, points[0]);
         for (int i = 1; i < points.Count; i++)

@@ -260,7 +260,7 @@ namespace UnityEngine
             {
                 Transform t = go.mTransform;
                 t.Siblings().Remove(t.mParent != null ? (object)t : go);
-                if (t.mParent != null) t.mParent = null;
+                t.mParent = null;
                 DestroyTree(go);
                 StopInactiveCoroutines();
             }
