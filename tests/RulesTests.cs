@@ -13,7 +13,7 @@ using ValdaTro.UI;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on that need no scene: hint search, data look-ups, saves, analytics, the
+/// The game's rules that need no scene: hint search, data look-ups, saves, analytics, the
 /// editor converter and the UI components.
 /// </summary>
 public class RulesTests
@@ -74,12 +74,12 @@ public class RulesTests
 
     private static void AssertFullStroke(ShapeData s, List<int> chain)
     {
-        var left = s.edges.Concat(s.repeatEdges).Concat(s.repeatEdges).Select(e => (e.x, e.y, false))
-            .Concat(s.arrowEdges.Select(e => (e.x, e.y, true))).ToList();
+        var left = s.edges.Concat(s.repeatEdges).Concat(s.repeatEdges).Select(e => (e.x, e.y, oneWay: false))
+            .Concat(s.arrowEdges.Select(e => (e.x, e.y, oneWay: true))).ToList();
         for (int i = 0; i + 1 < chain.Count; i++)
         {
             int a = chain[i], b = chain[i + 1];
-            int k = left.FindIndex(e => (e.x == a && e.y == b) || (!e.Item3 && e.x == b && e.y == a));
+            int k = left.FindIndex(e => (e.x == a && e.y == b) || (!e.oneWay && e.x == b && e.y == a));
             Assert.True(k >= 0, "no line left from " + a + " to " + b);
             left.RemoveAt(k);
         }

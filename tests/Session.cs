@@ -31,7 +31,7 @@ internal static class Session
     {
         if (path == null)
         {
-            path = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N") + ".json");
+            path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
             if (prefsJson != null)
             {
                 File.WriteAllText(path, prefsJson);

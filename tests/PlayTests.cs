@@ -12,9 +12,9 @@ using Xunit;
 using static Session;
 
 /// <summary>
-/// One test a job of the plan (1 to 16), played through the start as a player does.
+/// The game's features, one test each, played through the start as a player does.
 /// </summary>
-public class JobTests
+public class PlayTests
 {
     private const string STORE = "http://play.google.com/store/apps/details?id=";
 
@@ -95,7 +95,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job01_SplashWaitsThenFadesIntoTheMenuAndTheManagersStayOne()
+    public void SplashWaitsThenFadesIntoTheMenuAndTheManagersStayOne()
     {
         Boot(wait: "");
         var loader = GameLoadManager.Instance;
@@ -117,7 +117,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_MenuListsPacksAndShapesAndAFinishedPackUnlocksTheNext()
+    public void MenuListsPacksAndShapesAndAFinishedPackUnlocksTheNext()
     {
         Boot();
         Assert.Equal(new[] { "on Basic 0/3", "off Double 0/2 locked" }, Rows());
@@ -137,7 +137,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_AShapeLoadsWithItsHeaderColoursRotationAndCreateAnimation()
+    public void AShapeLoadsWithItsHeaderColoursRotationAndCreateAnimation()
     {
         Boot(Prefs(120, Pack(1, 101, 102, 103) + "," + Pack(2, 201)));
         Run("click Double", "wait 0.5", "click 2", "wait 0.4");
@@ -161,26 +161,26 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_TracingFollowsTheLineRulesAndFinishesTheShape()
+    public void TracingFollowsTheLineRulesAndFinishesTheShape()
     {
         Boot(Prefs(100, Pack(1, 101, 102)));
         Play("Basic", 3);
         // Square 103: no line 0-2, the arrow goes 1 to 2 only.
-        var d = Enumerable.Range(0, 4).Select(Dot).ToArray();
+        var dots = Enumerable.Range(0, 4).Select(Dot).ToArray();
         Trace(2, 1, 0);
         Trace(0, 2, 1);
         Trace(3, 2);
-        EngineHost.PointerDown(0, d[2]);
+        EngineHost.PointerDown(0, dots[2]);
         EngineHost.Frame();
-        EngineHost.PointerDown(1, d[3]);
-        EngineHost.PointerMove(1, d[3]);
-        EngineHost.PointerMove(0, d[1]);
+        EngineHost.PointerDown(1, dots[3]);
+        EngineHost.PointerMove(1, dots[3]);
+        EngineHost.PointerMove(0, dots[1]);
         EngineHost.PointerMove(0, new Vector2(640, 960));
         EngineHost.Frame();
         Assert.StartsWith("Rubber band (690,1060)", Line("Rubber band"));
-        EngineHost.PointerMove(0, d[3]);
-        EngineHost.PointerUp(1, d[3]);
-        EngineHost.PointerUp(0, d[3]);
+        EngineHost.PointerMove(0, dots[3]);
+        EngineHost.PointerUp(1, dots[3]);
+        EngineHost.PointerUp(0, dots[3]);
         Run("wait 0.1");
         Assert.Null(Line("Rubber band"));
         Assert.Equal("0,0,1,2,3", Connects());
@@ -195,7 +195,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_UndoTakesBackOneLineOrTheLastTwoDotsAndRestartClearsAll()
+    public void UndoTakesBackOneLineOrTheLastTwoDotsAndRestartClearsAll()
     {
         Boot(Prefs(100, Pack(1)));
         Play("Basic", 1);
@@ -212,7 +212,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_HintChargesShowsTheHandAndASecondPressDrawsTheMoves()
+    public void HintChargesShowsTheHandAndASecondPressDrawsTheMoves()
     {
         var path = Boot(Prefs(150, Pack(1)));
         Play("Basic", 1);
@@ -242,7 +242,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_TheFirstGameShowsALoopingHintOnce()
+    public void TheFirstGameShowsALoopingHintOnce()
     {
         var path = Boot();
         Play("Basic", 1);
@@ -264,7 +264,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_FinishingGivesExperienceFillsTheChestPaysItAndCompletesThePack()
+    public void FinishingGivesExperienceFillsTheChestPaysItAndCompletesThePack()
     {
         var path = Boot(Prefs(100, Pack(1)));
         Play("Basic", 1);
@@ -306,7 +306,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_TheFooterVideoPaysItsCoinsWithTheCoinFlyAndASkippedOneNothing()
+    public void TheFooterVideoPaysItsCoinsWithTheCoinFlyAndASkippedOneNothing()
     {
         var path = Boot(Prefs(100, Pack(1)));
         Play("Basic", 1);
@@ -334,7 +334,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_BackToMenuOpensOnThatPack()
+    public void BackToMenuOpensOnThatPack()
     {
         Boot(Prefs(100, Pack(1, 101, 102, 103) + "," + Pack(2)));
         Play("Double", 1);
@@ -347,7 +347,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_PausePopupClosesByButtonFogOrBackKeyAndSwapsTheSoundButton()
+    public void PausePopupClosesByButtonFogOrBackKeyAndSwapsTheSoundButton()
     {
         Boot(Prefs(100, Pack(1)));
         Play("Basic", 1);
@@ -370,7 +370,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_SavedProgressSurvivesARestart()
+    public void SavedProgressSurvivesARestart()
     {
         var path = Boot(Prefs(100, Pack(1)));
         Play("Basic", 1);
@@ -390,7 +390,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_TheBannerShowsAtStartRewardedVideosStopAtTheirCapAndAFinishShowsAnAd()
+    public void TheBannerShowsAtStartRewardedVideosStopAtTheirCapAndAFinishShowsAnAd()
     {
         Boot(Prefs(100, Pack(1)));
         // The Facebook banner comes first, and refreshes after Banner_FbRefreshPeriod.
@@ -446,7 +446,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_RateLikeShareAndAnAppsStorePageOpenTheirLinks()
+    public void RateLikeShareAndAnAppsStorePageOpenTheirLinks()
     {
         Boot(Prefs(100, Pack(1)));
         Play("Basic", 1);
@@ -462,7 +462,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_ScreensEventsAndLevelsAreLoggedAndAnOpenAfterHalfAnHourCounts()
+    public void ScreensEventsAndLevelsAreLoggedAndAnOpenAfterHalfAnHourCounts()
     {
         Boot(Prefs(100, Pack(1)));
         Assert.Equal(1, Count("event OpenGame_NewUser"));
@@ -485,7 +485,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_SoundOffIsSavedAndSilencesTheGameUntilTurnedOn()
+    public void SoundOffIsSavedAndSilencesTheGameUntilTurnedOn()
     {
         var path = Boot(Prefs(100, Pack(1)));
         Play("Basic", 1);
